@@ -1,0 +1,40 @@
+using System.IO.Ports;
+
+namespace MCPConnector
+{
+    /// <summary>
+    /// Describes one serial port, and once connected also holds its open SerialPort.
+    /// </summary>
+    public class SerialDevice
+    {
+        /// <summary>
+        /// Used for listing; Port stays null, so Connected is false.
+        /// </summary>
+        public SerialDevice(string portName, string displayName)
+        {
+            PortName = portName;
+            DisplayName = displayName;
+        }
+        public SerialDevice(string portName, string displayname, SerialPort port)
+        {
+            PortName = portName;
+            DisplayName = displayname;
+            Port = port;
+        }
+
+        public string DisplayName { get; set; }
+        public string PortName { get; set; }
+        public SerialPort Port { get; set; }
+        /// <summary>
+        /// Running count of characters read by the data handler, not of raw bytes.
+        /// </summary>
+        public int ReceivedBytes { get; set; }
+        public bool Connected => Port != null && Port.IsOpen;
+
+
+        public override string ToString()
+        {
+            return DisplayName;
+        }
+    }
+}
