@@ -7,6 +7,9 @@ namespace MCPConnector
     /// </summary>
     public class SerialDevice
     {
+        public SerialDevice()
+        {
+        }
         /// <summary>
         /// Used for listing; Port stays null, so Connected is false.
         /// </summary>
@@ -25,6 +28,14 @@ namespace MCPConnector
         public string DisplayName { get; set; }
         public string PortName { get; set; }
         public SerialPort Port { get; set; }
+        public string Description { get; set; }
+        public string Name { get; set; }
+        public string DeviceID { get; set; }
+        public bool Status { get; set; }
+        public bool Selected { get; set; }
+        public bool Active { get; set; }
+        public int MaxBaudRate { get; set; }
+        public int TransmitBytes { get; set; }
         /// <summary>
         /// Running count of characters read by the data handler, not of raw bytes.
         /// </summary>

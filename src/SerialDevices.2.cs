@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 namespace MCPConnector
 {
-    public class SerialDevices
+    public partial class SerialDevices
     {
         /// <summary>
         /// Static fields are shared by every instance, and each constructor resets them.
