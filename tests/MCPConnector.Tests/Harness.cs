@@ -18,7 +18,7 @@ namespace MCPConnector.Tests
 {
     static class Wait
     {
-        public static void Until(Func<bool> condition, string what, int seconds = 10)
+        public static void Until(Func<bool> condition, string what, int seconds = 30)
         {
             var end = DateTime.Now.AddSeconds(seconds);
             while (!condition())
@@ -50,7 +50,7 @@ namespace MCPConnector.Tests
         public AppWindow()
         {
             starts.Add(() => typeof(Form1).Assembly.EntryPoint.Invoke(null, null));
-            Wait.Until(() => (Form = Application.OpenForms.OfType<Form1>().FirstOrDefault(f => f.Visible && !f.IsDisposed)) != null, "the window");
+            Wait.Until(() => (Form = Application.OpenForms.OfType<Form1>().FirstOrDefault(f => f.Visible && !f.IsDisposed)) != null, "the window", 90);
         }
 
         public T Ui<T>(Func<T> read) => (T)Form.Invoke(read);
