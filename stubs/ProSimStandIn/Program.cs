@@ -69,7 +69,8 @@ namespace ProSimStandIn
                         }
                         else if (fields[0] == "SUB" && byName.ContainsKey(fields[1]))
                         {
-                            subscribers[fields[1]].Add(writer);
+                            if (!subscribers[fields[1]].Contains(writer))
+                                subscribers[fields[1]].Add(writer);
                             Send(writer, Value(byName[fields[1]]));
                         }
                         else if (fields[0] == "SET")
