@@ -1,6 +1,6 @@
 // Stand-in for Windows' WMI (System.Management): only the members SerialDevices calls. Every query
 // answers with this machine's serial ports as SerialPort.GetPortNames sees them, and every watcher
-// reports a change of that list, checked about once a second.
+// reports a change of that list, checked ten times a second.
 using System;
 using System.Collections.Generic;
 using System.IO.Ports;
@@ -97,7 +97,7 @@ namespace System.Management
             var last = PortList();
             while (true)
             {
-                Thread.Sleep(1000);
+                Thread.Sleep(100);
                 var now = PortList();
                 if (now == last)
                     continue;
