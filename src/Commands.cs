@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace MCPConnector
 {
@@ -12,9 +13,9 @@ namespace MCPConnector
 
         }
 
-        public CommandItem process(string input)
+        public List<CommandItem> process(string input)
         {
-            CommandItem cmd = null;
+            var cmds = new List<CommandItem>();
 
             // Appends to text left over from earlier calls, so a command split across inputs is
             // joined once its semicolon arrives.
@@ -28,9 +29,8 @@ namespace MCPConnector
 
                 if (c == END_CHAR)
                 {
-                    // When several commands complete in one input, only the last parsed one is
-                    // returned.
-                    cmd = parse(temp_cmd_str);
+                    // Every command completed by this input is returned, in the order received.
+                    cmds.Add(parse(temp_cmd_str));
                     temp_cmd_str = "";
                 }
             }
@@ -38,7 +38,7 @@ namespace MCPConnector
             // Keeps the unterminated tail for the next call.
             _cmd_string = temp_cmd_str;
 
-            return cmd;
+            return cmds;
         }
 
         public CommandItem parse(string cmd)
@@ -48,7 +48,7 @@ namespace MCPConnector
             var result = new CommandItem();
             result.Header = l_items[0];
 
-            // Two fields means header and value only; a lone field throws on index 1.
+            // Two fields means header and value only; a lone field is a header with no value.
             if (l_items.Length > 2)
             {
                 result.Type = l_items[1];
@@ -62,7 +62,7 @@ namespace MCPConnector
                     result.Value = l_items[3];
                 }
             }
-            else
+            else if (l_items.Length > 1)
             {
                 result.Value = l_items[1];
             }

@@ -627,46 +627,50 @@ namespace MCPConnector
             DataRefItem itemToUpdate;
             lock (_dataRefList)
             {
-                // Every entry's DataRef is read here, so this relies on each entry having been
-                // given one by the table worker.
-                if (!_dataRefList.Exists(tmp => tmp.DataRef.name == dataRefName))
+                // An entry's DataRef is null until the table worker has registered it, or when the
+                // sim has no such name.
+                if (!_dataRefList.Exists(tmp => tmp.DataRef?.name == dataRefName))
                 {
                     return;
                 }
-                itemToUpdate = _dataRefList.Find(tmp => tmp.DataRef.name == dataRefName);
+                itemToUpdate = _dataRefList.Find(tmp => tmp.DataRef?.name == dataRefName);
             }
             // A null sim value is shown and sent as a null string.
             itemToUpdate.Value = dataRef.value?.ToString();
             itemToUpdate.LastUpdated = DateTime.Now;
             
-            proSimBinding.ResetItem(itemToUpdate.Index);
-            if (itemToUpdate.Name.Contains("indicators"))
+            // The grid belongs to the UI thread; the SDK calls this from its own.
+            this.BeginInvoke(new MethodInvoker(delegate ()
             {
-                // Cells[1] is the Value column; a value of "1" marks a lit indicator in green.
-                if (itemToUpdate.Value == "1")
+                proSimBinding.ResetItem(itemToUpdate.Index);
+                if (itemToUpdate.Name.Contains("indicators"))
                 {
+                    // Cells[1] is the Value column; a value of "1" marks a lit indicator in green.
+                    if (itemToUpdate.Value == "1")
+                    {
                         proSimDataView.Rows[itemToUpdate.Index].Cells[1].Style = new DataGridViewCellStyle
                         {
                             BackColor = System.Drawing.Color.Green
                         };
-                    
-                }
-                else
-                {
-
+                    }
+                    else
+                    {
                         proSimDataView.Rows[itemToUpdate.Index].Cells[1].Style = new DataGridViewCellStyle
                         {
                             BackColor = System.Drawing.Color.White
                         };
-                    
+                    }
                 }
-                if (_dataRefList.Exists(tmp => tmp.DataRef.name == itemToUpdate.Name))
+            }));
+            if (itemToUpdate.Name.Contains("indicators"))
+            {
+                if (_dataRefList.Exists(tmp => tmp.DataRef?.name == itemToUpdate.Name))
                 {
                     CommandItem commandItem = new CommandItem();
                     commandItem.Header = "6";
                     // The filter checks the updated item, not tmp, so the first entry with this
                     // name is taken, whichever direction it has.
-                    commandItem.Type = _dataRefList.Find(tmp => tmp.DataRef.name == itemToUpdate.Name && !itemToUpdate.IsFromConnector).Code;
+                    commandItem.Type = _dataRefList.Find(tmp => tmp.DataRef?.name == itemToUpdate.Name && !itemToUpdate.IsFromConnector).Code;
                     commandItem.Value = itemToUpdate.Value;
 
                     // The panel gets every change, including ones made from the panel itself.
@@ -675,11 +679,11 @@ namespace MCPConnector
             }
             else if (itemToUpdate.Name.Contains("analog") || itemToUpdate.Name.Contains("numerical"))
             {
-                if (_dataRefList.Exists(tmp => tmp.DataRef.name == itemToUpdate.Name))
+                if (_dataRefList.Exists(tmp => tmp.DataRef?.name == itemToUpdate.Name))
                 {
                     CommandItem commandItem = new CommandItem();
                     commandItem.Header = "7";
-                    commandItem.Type = _dataRefList.Find(tmp => tmp.DataRef.name == itemToUpdate.Name && !itemToUpdate.IsFromConnector).Code;
+                    commandItem.Type = _dataRefList.Find(tmp => tmp.DataRef?.name == itemToUpdate.Name && !itemToUpdate.IsFromConnector).Code;
                     commandItem.Value = itemToUpdate.Value;
 
                     comDevices.Write(commands.send(commandItem));
@@ -736,21 +740,21 @@ namespace MCPConnector
             
             device.ReceivedBytes += data.Length;
 
-            var cmdItem = commands.process(data);
-            if (cmdItem != null)
+            foreach (var cmdItem in commands.process(data))
             {
                 // Header 8 is input from the panel; Type is matched against each entry's Code.
                 if (cmdItem.Header == "8")
                 {
                     foreach (var dataRef in _dataRefList)
                     {
-                        if (dataRef.Code == cmdItem.Type)
+                        // DataRef is null until the sim is connected, or when the sim has no such name.
+                        if (dataRef.Code == cmdItem.Type && dataRef.DataRef != null)
                         {
                             var name = dataRef.DataRef.name;
                             var value = cmdItem.Value;
                             bool valueHasChanged = false;
-                            // A switch value that parses as an integer ends the whole handler
-                            // here, before the rest of the list is visited.
+                            // A switch value that does not parse as an integer is skipped, and the
+                            // rest of the list is still visited.
                             if (name.Contains("switch"))
                             {
                                 lock (_dataRefList)
@@ -758,15 +762,15 @@ namespace MCPConnector
                                     if (int.TryParse(value, out int parsedValue))
                                     {
                                         dataRef.DataRef.value = parsedValue;
-                                    }
-                                    else
-                                    {
                                         valueHasChanged = true;
                                     }
                                     if (!valueHasChanged)
-                                        return;
-                                    dataRef.DataRef.value = dataRef.DataRef.value.ToString();
-                                    proSimBinding.ResetItem(dataRef.Index);
+                                        continue;
+                                    dataRef.Value = dataRef.DataRef.value.ToString();
+                                    this.BeginInvoke(new MethodInvoker(delegate ()
+                                    {
+                                        proSimBinding.ResetItem(dataRef.Index);
+                                    }));
                                 }
                                 
                             }
@@ -775,9 +779,11 @@ namespace MCPConnector
                             {
                                 lock (_dataRefList)
                                 {
-                                    // The cast expects the stored value to be an int, which holds
-                                    // after this handler has written it.
-                                    int valueToSet = (int)dataRef.DataRef.value;
+                                    // The sim's value may not be an int, and is null until its first
+                                    // value arrives, when the turn is skipped.
+                                    if (dataRef.DataRef.value == null)
+                                        continue;
+                                    int valueToSet = Convert.ToInt32(dataRef.DataRef.value);
                                     // Altitude moves in steps of 100, every other dial in steps of
                                     // 1; a value other than "1" or "-1" leaves it unchanged.
                                     int valueToAdd = (name.Contains("ALT")) ? 100 : 1;
@@ -807,7 +813,10 @@ namespace MCPConnector
                                     }
 
                                     dataRef.DataRef.value = valueToSet;
-                                    proSimBinding.ResetItem(dataRef.Index);
+                                    this.BeginInvoke(new MethodInvoker(delegate ()
+                                    {
+                                        proSimBinding.ResetItem(dataRef.Index);
+                                    }));
                                 }
                                 
                             }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO.Ports;
 using System.Management;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace MCPConnector
@@ -14,6 +15,10 @@ namespace MCPConnector
         private static List<SerialDevice> _devices;
         private static ComboBox _uiElement;
         private static SerialDevice _activeConnection;
+        /// <summary>
+        /// The UI thread's context, where device changes are handled once its message loop runs.
+        /// </summary>
+        private readonly SynchronizationContext _uiContext = SynchronizationContext.Current;
 
 		public SerialDevices()
         {
@@ -28,13 +33,16 @@ namespace MCPConnector
         }
 
         /// <summary>
-        /// Runs on a WMI thread, not the UI thread, and rebuilds both the list and the drop-down on
+        /// Runs on a WMI thread, and has the UI thread rebuild both the list and the drop-down on
         /// every device change.
         /// </summary>
         private void Watcher_EventArrived(object sender, EventArrivedEventArgs e)
         {
-            updateDeviceList();
-            updateUIElement();
+            _uiContext.Post(delegate
+            {
+                updateDeviceList();
+                updateUIElement();
+            }, null);
         }
 
         private void updateDeviceList()
@@ -76,6 +84,7 @@ namespace MCPConnector
             }
             catch (Exception)
             {
+                _devices.Clear();
                 // Fallback list carries only names, so Status is assumed true and the other fields
                 // stay empty.
                 foreach (string s in SerialPort.GetPortNames())

@@ -34,9 +34,8 @@ namespace MCPConnector
                 var displayName = obj["Caption"].ToString() ?? string.Empty;
                 var startIndex = displayName.LastIndexOf("(COM");
                 var endIndex = displayName.LastIndexOf(")");
-                // A caption lacking "(COM" gives startIndex -1 and takes the text before the last
-                // ")", or throws when there is no ")".
-                var portName = displayName.Substring(startIndex + 1, endIndex - startIndex - 1);
+                // A caption lacking "(COM", such as an LPT port's, gives an empty name and is skipped.
+                var portName = startIndex < 0 ? string.Empty : displayName.Substring(startIndex + 1, endIndex - startIndex - 1);
                 if (portName != string.Empty)
                 {
                     devices.Add(new SerialDevice(portName, displayName));

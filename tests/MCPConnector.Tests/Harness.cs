@@ -51,6 +51,8 @@ namespace MCPConnector.Tests
         {
             starts.Add(() => typeof(Form1).Assembly.EntryPoint.Invoke(null, null));
             Wait.Until(() => (Form = Application.OpenForms.OfType<Form1>().FirstOrDefault(f => f.Visible && !f.IsDisposed)) != null, "the window", 90);
+            // As on Windows under a debugger: a control touched from another thread throws.
+            System.Windows.Forms.Control.CheckForIllegalCrossThreadCalls = true;
         }
 
         public T Ui<T>(Func<T> read) => (T)Form.Invoke(read);
@@ -60,14 +62,14 @@ namespace MCPConnector.Tests
         public void Click(string button) => Ui(() => Control<Button>(button).PerformClick());
         public object[] Ports => Ui(() => Control<ComboBox>("mcpPortList").Items.Cast<object>().ToArray());
 
-        public void ConnectSimulator()
+        public void ConnectSimulator(string missing = null)
         {
             if (Label("proSimStatusLabel") == "Connected")
                 return;
             var old = Form._dataRefList.Select(item => item.DataRef).ToArray();
             Click("proSimConnect");
             Assert.Equal("Connected", Label("proSimStatusLabel"));
-            Wait.Until(() => Form._dataRefList.All(item => item.DataRef != null && !old.Contains(item.DataRef) && item.DataRef.value != null), "every data ref's value");
+            Wait.Until(() => Form._dataRefList.All(item => item.DataRefDescription.Name == missing || item.DataRef != null && !old.Contains(item.DataRef) && item.DataRef.value != null), "every data ref's value");
         }
 
         public void Dispose()
@@ -82,18 +84,30 @@ namespace MCPConnector.Tests
     public class Simulator : IDisposable
     {
         public static readonly string Folder = AppDomain.CurrentDomain.BaseDirectory;
+        private readonly string folder = Folder;
         private Process process;
         private readonly List<string> printed = new List<string>();
         private int seen;
 
-        public Simulator()
+        /// <summary>
+        /// With an edit, runs from a copy whose datarefs.txt has each line edited, or dropped where
+        /// the edit gives null.
+        /// </summary>
+        public Simulator(Func<string, string> edit = null)
         {
+            if (edit != null)
+            {
+                folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "edited-simulator")).FullName;
+                foreach (var file in new[] { "ProSimStandIn.exe", "ProSimSDK.dll" })
+                    File.Copy(Path.Combine(Folder, file), Path.Combine(folder, file), true);
+                File.WriteAllLines(Path.Combine(folder, "datarefs.txt"), File.ReadAllLines(Path.Combine(Folder, "datarefs.txt")).Select(edit).Where(line => line != null));
+            }
             Start();
         }
 
         public void Start()
         {
-            process = Process.Start(new ProcessStartInfo("mono", Path.Combine(Folder, "ProSimStandIn.exe"))
+            process = Process.Start(new ProcessStartInfo("mono", Path.Combine(folder, "ProSimStandIn.exe"))
             {
                 UseShellExecute = false,
                 RedirectStandardInput = true,
@@ -111,21 +125,15 @@ namespace MCPConnector.Tests
         }
 
         /// <summary>
-        /// Waits for a line printed after the last one expected.
+        /// Waits for the next line printed after the last one expected, which must be this one.
         /// </summary>
         public void Expect(string line) => Expect(printedLine => printedLine == line, line);
 
         private void Expect(Predicate<string> match, string what = "the simulator to start")
         {
-            Wait.Until(() =>
-            {
-                lock (printed)
-                {
-                    var index = printed.FindIndex(seen, match);
-                    seen = index < 0 ? seen : index + 1;
-                    return index >= 0;
-                }
-            }, what);
+            Wait.Until(() => { lock (printed) return printed.Count > seen; }, what);
+            lock (printed)
+                Assert.True(match(printed[seen++]), "Expected " + what + ", the simulator printed " + printed[seen - 1]);
         }
 
         public void Stop()

@@ -10,10 +10,19 @@ namespace MCPConnector.Tests
 {
     public class PanelLink : IDisposable
     {
-        public readonly Simulator Simulator = new Simulator();
+        public readonly Simulator Simulator;
         public readonly Panel Panel = new Panel("/dev/ttyUSB57");
         public readonly AppWindow Window = new AppWindow();
         public SerialDevice Device;
+
+        public PanelLink() : this(new Simulator())
+        {
+        }
+
+        protected PanelLink(Simulator simulator)
+        {
+            Simulator = simulator;
+        }
 
         public SerialPort Connect()
         {
@@ -101,9 +110,8 @@ namespace MCPConnector.Tests
             var heading = window.Form._dataRefList.First(item => item.Code == "3002").DataRef;
             simulator.Set("system.analog.V_MCP_HEADING", 359);
             Wait.Until(() => Equals(heading.value, 359), "the heading at 359");
-            panel.Send(port, "8,3002,1;");
+            panel.Send(port, "8,3002,1;8,3002,-1;");
             simulator.Expect("system.analog.V_MCP_HEADING = 0");
-            panel.Send(port, "8,3002,-1;");
             simulator.Expect("system.analog.V_MCP_HEADING = 359");
 
             var altitude = window.Form._dataRefList.First(item => item.Code == "3003").DataRef;
@@ -113,8 +121,10 @@ namespace MCPConnector.Tests
             panel.Send(port, "1;");
             simulator.Expect("system.analog.V_MCP_ALT = 10100");
 
-            panel.Send(port, "8,2008,1;");
+            // A switch value that is not a number is not written.
+            panel.Send(port, "8,2008,on;8,2008,1;");
             simulator.Expect("system.switches.S_MCP_HDG_SEL = 1");
+            Assert.Equal("1", window.Form._dataRefList.First(item => item.Code == "2008").Value);
 
             var before = DateTime.Now;
             panel.Send(port, "3,ATTACHING CALLBACKS!;");
@@ -158,6 +168,42 @@ namespace MCPConnector.Tests
                 onScroll.Invoke(backlight, new object[] { EventArgs.Empty });
             });
             Wait.Until(() => ReceivedWithoutPings == "11,15;12,255;", "both brightness commands");
+        }
+    }
+
+    /// <summary>
+    /// A simulator that lacks FD1 and gives its speed as a double.
+    /// </summary>
+    public class SparsePanelLink : PanelLink
+    {
+        public const string Missing = "system.switches.S_MCP_FD1";
+
+        public SparsePanelLink() : base(new Simulator(line => line.StartsWith(Missing + "|") ? null : line.Replace("SPEED|MCP selected speed|int", "SPEED|MCP selected speed|double")))
+        {
+        }
+    }
+
+    public class SparseSimulatorTests : IClassFixture<SparsePanelLink>
+    {
+        private readonly SparsePanelLink link;
+
+        public SparseSimulatorTests(SparsePanelLink link)
+        {
+            this.link = link;
+        }
+
+        [Fact]
+        public void SkipsNamesTheSimulatorLacksAndTurnsKnobsOnDoubles()
+        {
+            var window = link.Window;
+            window.ConnectSimulator(SparsePanelLink.Missing);
+            var port = link.Connect();
+            // FD2 is listed after FD1, whose entry has no data ref.
+            link.Simulator.Set("system.switches.S_MCP_FD2", 1);
+            Wait.Until(() => window.Form._dataRefList.Last().Value == "1", "FD2's new value");
+            var fd1 = window.Form._dataRefList.First(item => item.DataRefDescription.Name == SparsePanelLink.Missing);
+            link.Panel.Send(port, "8," + fd1.Code + ",1;8,3001,1;");
+            link.Simulator.Expect("system.analog.V_MCP_SPEED = 251");
         }
     }
 }
