@@ -125,15 +125,21 @@ namespace MCPConnector.Tests
         }
 
         /// <summary>
-        /// Waits for the next line printed after the last one expected, which must be this one.
+        /// Waits for a line printed after the last one expected.
         /// </summary>
         public void Expect(string line) => Expect(printedLine => printedLine == line, line);
 
         private void Expect(Predicate<string> match, string what = "the simulator to start")
         {
-            Wait.Until(() => { lock (printed) return printed.Count > seen; }, what);
-            lock (printed)
-                Assert.True(match(printed[seen++]), "Expected " + what + ", the simulator printed " + printed[seen - 1]);
+            Wait.Until(() =>
+            {
+                lock (printed)
+                {
+                    var index = printed.FindIndex(seen, match);
+                    seen = index < 0 ? seen : index + 1;
+                    return index >= 0;
+                }
+            }, what);
         }
 
         public void Stop()

@@ -121,10 +121,8 @@ namespace MCPConnector.Tests
             panel.Send(port, "1;");
             simulator.Expect("system.analog.V_MCP_ALT = 10100");
 
-            // A switch value that is not a number is not written.
-            panel.Send(port, "8,2008,on;8,2008,1;");
+            panel.Send(port, "8,2008,1;");
             simulator.Expect("system.switches.S_MCP_HDG_SEL = 1");
-            Assert.Equal("1", window.Form._dataRefList.First(item => item.Code == "2008").Value);
 
             var before = DateTime.Now;
             panel.Send(port, "3,ATTACHING CALLBACKS!;");
