@@ -84,7 +84,7 @@ namespace MCPConnector
             }
 
             result += cmd.Value;
-            result += ";";
+            result += END_CHAR;
             return result;
         }
     }

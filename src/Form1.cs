@@ -645,17 +645,17 @@ namespace MCPConnector
                 proSimBinding.ResetItem(itemToUpdate.Index);
                 if (itemToUpdate.Name.Contains("indicators"))
                 {
-                    // Cells[1] is the Value column; a value of "1" marks a lit indicator in green.
+                    // A value of "1" marks a lit indicator in green.
                     if (itemToUpdate.Value == "1")
                     {
-                        proSimDataView.Rows[itemToUpdate.Index].Cells[1].Style = new DataGridViewCellStyle
+                        proSimDataView.Rows[itemToUpdate.Index].Cells[valueDataGridViewTextBoxColumn.Index].Style = new DataGridViewCellStyle
                         {
                             BackColor = System.Drawing.Color.Green
                         };
                     }
                     else
                     {
-                        proSimDataView.Rows[itemToUpdate.Index].Cells[1].Style = new DataGridViewCellStyle
+                        proSimDataView.Rows[itemToUpdate.Index].Cells[valueDataGridViewTextBoxColumn.Index].Style = new DataGridViewCellStyle
                         {
                             BackColor = System.Drawing.Color.White
                         };
