@@ -526,7 +526,7 @@ namespace MCPConnector
                         // wait for the next change from the sim.
                         if (proSimConnection.isConnected)
                         {
-                            foreach (MCPDataRefItem dataRef in _dataRefList)
+                            foreach (var dataRef in _dataRefList)
                             {
                                 // Header 6 carries indicator lights and header 7 dial values;
                                 // matching is by substring of the name.
@@ -751,7 +751,6 @@ namespace MCPConnector
                         if (dataRef.Code == cmdItem.Type && dataRef.DataRef != null)
                         {
                             var name = dataRef.DataRef.name;
-                            var value = cmdItem.Value;
                             bool valueHasChanged = false;
                             // A switch value that does not parse as an integer is skipped, and the
                             // rest of the list is still visited.
@@ -759,7 +758,7 @@ namespace MCPConnector
                             {
                                 lock (_dataRefList)
                                 {
-                                    if (int.TryParse(value, out int parsedValue))
+                                    if (int.TryParse(cmdItem.Value, out int parsedValue))
                                     {
                                         dataRef.DataRef.value = parsedValue;
                                         valueHasChanged = true;

@@ -64,7 +64,7 @@ namespace MCPConnector
                     device.DeviceID = port["PNPDeviceID"].ToString();
                     device.DisplayName = device.PortName;
 
-                    device.Status = port["Status"].ToString() == "OK" ? true : false;
+                    device.Status = port["Status"].ToString() == "OK";
                     device.Selected = false;
                     device.Active = false;
                     
