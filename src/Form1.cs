@@ -4,9 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Threading;
 using System.ComponentModel;
-using System.Security.Cryptography;
 using ProSimSDK;
-using System.Reflection;
 
 namespace MCPConnector
 {

@@ -1,7 +1,3 @@
-using System.Windows.Forms;
-using System.IO.Ports;
-using System.Management;
-
 namespace MCPConnector
 {
     /// <summary>

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO.Ports;
 using System.Linq;
 using System.Management;
-using System.Windows.Forms;
 
 namespace MCPConnector
 {
